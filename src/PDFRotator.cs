@@ -39,7 +39,7 @@ namespace PDFUtilitiesNew
                         //rotate the page
                         PdfDictionary page = reader.GetPageN(pagenum);
 
-                        PdfNumber rotate = page.GetAsNumber(PdfName.ROTATE);
+                        PdfNumber rotate = page.GetAsNumber(PdfName.Rotate);
 
                         // For example, an existing 270 plus 90 gives 0. A page with no /Rotate
                         // gets the angle itself, without taking it modulo 360.
@@ -47,7 +47,7 @@ namespace PDFUtilitiesNew
 
                         // The page dictionary is changed in the reader itself, and the stamper
                         // below writes those changes out.
-                        page.Put(PdfName.ROTATE, new PdfNumber(newRotation));
+                        page.Put(PdfName.Rotate, new PdfNumber(newRotation));
 
                     }
 

@@ -307,7 +307,7 @@ namespace PDFUtilitiesNew
             if (splitBookmarks)
             {
                 Bookmarks bkmarks = null;
-                IList<Dictionary<string, object>> m_bookmarks = new List<Dictionary<string, object>>();
+                IList<System.util.INullValueDictionary<string, object>> m_bookmarks = new List<System.util.INullValueDictionary<string, object>>();
 
                 if (reader != null)
                 {
@@ -371,7 +371,7 @@ namespace PDFUtilitiesNew
             }
         }
 
-        static private Bookmarks GetBookmarksTree(IList<Dictionary<string, object>> bookmarks)
+        static private Bookmarks GetBookmarksTree(IList<System.util.INullValueDictionary<string, object>> bookmarks)
         {
             Bookmarks bkmarks = new Bookmarks();
             GetBookmarksTreeLevel(bookmarks, ref bkmarks);
@@ -383,7 +383,7 @@ namespace PDFUtilitiesNew
         /// Turns the list of dictionaries from SimpleBookmark into Bookmarks nodes. An entry with
         /// none of the keys Page, Title or Kids is dropped.
         /// </summary>
-        static private void GetBookmarksTreeLevel(IList<Dictionary<string, object>> bookmarks, ref Bookmarks bk)
+        static private void GetBookmarksTreeLevel(IList<System.util.INullValueDictionary<string, object>> bookmarks, ref Bookmarks bk)
         {
             int page = 0;
             for (int i = 0; i < bookmarks.Count; i++)
@@ -420,7 +420,7 @@ namespace PDFUtilitiesNew
                 if (bookmarks[i].ContainsKey("Kids"))
                 {
 
-                    IList<Dictionary<string, object>> bkmark_children = (IList<Dictionary<string, object>>)bookmarks[i]["Kids"];
+                    IList<System.util.INullValueDictionary<string, object>> bkmark_children = (IList<System.util.INullValueDictionary<string, object>>)bookmarks[i]["Kids"];
 
                     if (!bk.ChildBookmarks.Contains(bkchild))
                     {

@@ -157,7 +157,9 @@ namespace PDFUtilitiesNew
             PdfStamper stamper = new PdfStamper(reader, new FileStream(outputFile, FileMode.Create));
 
             // We will loop through each page of our PDF and add our image watermark
-            iTextSharp.text.Image imagePdf = iTextSharp.text.Image.GetInstance(image, BaseColor.WHITE);
+            MemoryStream imagePng = new MemoryStream();
+            image.Save(imagePng, System.Drawing.Imaging.ImageFormat.Png);
+            iTextSharp.text.Image imagePdf = iTextSharp.text.Image.GetInstance(imagePng.ToArray());
             // PDF page numbers start at 1.
             for (int i = 1; i <= reader.NumberOfPages; i++)
             {
