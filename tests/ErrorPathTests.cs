@@ -5,15 +5,13 @@ using static PDFUtilitiesNew.Tests.Pdfs;
 namespace PDFUtilitiesNew.Tests
 {
     /// <summary>The rules every job rests on: the password, a failed render and the start's usage.</summary>
-    public class ErrorPathTests
+    public class ErrorPathTests : SixPagesWithBookmarks
     {
-        readonly string dir = NewDir();
-
         [Fact]
         public void AnEncryptedFileOpensWithItsOwnerPassword()
         {
             string locked = Make(dir, "locked.pdf", SixPages, null, "owner");
-            string output = Path.Combine(dir, "locked.txt");
+            string output = Output("locked.txt");
             Assert.Equal("", Run("text", locked, "owner", output));
             Assert.Contains("SECRET chapter two", File.ReadAllText(output));
             Assert.StartsWith("Error-Count not Convert PDF to Text locked.pdf", Run("text", locked, "wrong", output));
@@ -22,8 +20,7 @@ namespace PDFUtilitiesNew.Tests
         [Fact]
         public void AFailedRenderIsReturnedAsAnError()
         {
-            string six = Make(dir, "six.pdf", SixPages);
-            Assert.StartsWith("Error could not convert PDF to JPG", Run("image", six, Path.Combine(dir, "missing"), "0", "0", "0", "72", "0", "false", "false", ""));
+            Assert.StartsWith("Error could not convert PDF to JPG", Run("image", six, Output("missing"), "0", "0", "0", "72", "0", "false", "false", ""));
         }
 
         [Fact]

@@ -8,21 +8,8 @@ using static PDFUtilitiesNew.Tests.Pdfs;
 namespace PDFUtilitiesNew.Tests
 {
     /// <summary>One test a job, each run as its command line on the six-page PDF.</summary>
-    public class JobTests
+    public class JobTests : SixPagesWithBookmarks
     {
-        readonly string dir = NewDir();
-        readonly string six;
-
-        public JobTests()
-        {
-            six = Make(dir, "six.pdf", SixPages);
-        }
-
-        string Output(string name)
-        {
-            return Path.Combine(dir, name);
-        }
-
         [Fact]
         public void DeleteLeavesThePagesOutsideTheRanges()
         {

@@ -73,4 +73,21 @@ namespace PDFUtilitiesNew.Tests
                 return pdf.GetPages().Select(page => page.Text).ToArray();
         }
     }
+
+    /// <summary>The six-page PDF with bookmarks at pages 1 and 5, and below them at pages 2 and 6.</summary>
+    public abstract class SixPagesWithBookmarks
+    {
+        protected readonly string dir = Pdfs.NewDir();
+        protected readonly string six;
+
+        protected SixPagesWithBookmarks()
+        {
+            six = Pdfs.Make(dir, "six.pdf", Pdfs.SixPages, new[] { new[] { 1, 2 }, new[] { 5, 6 } });
+        }
+
+        protected string Output(string name)
+        {
+            return Path.Combine(dir, name);
+        }
+    }
 }
