@@ -71,8 +71,8 @@ namespace PDFUtilitiesNew
         }
 
         /// <summary>
-        /// Criteria are OR-ed: the first one that matches returns true. Empty-page detection alone
-        /// does not mark a filter as chosen, so with only emptyPages set every page is deleted.
+        /// Criteria are OR-ed: the first one that matches returns true. With no filter chosen,
+        /// every page is deleted.
         /// </summary>
         private static bool ShouldDeletePage(int pagenum, iTextSharp.text.pdf.PdfReader reader, bool emptyPages, string pageRanges, bool pagesEvery, int pagesEveryValue, bool oddPages, bool evenPages, bool containingText, string textToContain)
         {
@@ -88,9 +88,9 @@ namespace PDFUtilitiesNew
             }
 
 
-            // Stays -1 only when no filter beyond empty pages is active; in that case the last
+            // Stays -1 only when no filter is active, empty pages included; in that case the last
             // check deletes every page.
-            int pageCheckType = -1;
+            int pageCheckType = emptyPages ? 0 : -1;
             // pageRanges must not be null. Entries are comma-separated, each either "n" or "a-b",
             // and both ends are inclusive.
             if (pageRanges.Trim() != string.Empty)

@@ -69,15 +69,14 @@ namespace PDFUtilitiesNew
 
         }
         /// <summary>
-        /// Criteria are OR-ed. If no range is given, the method returns true even when nothing
-        /// matches, so every page is rotated.
+        /// Criteria are OR-ed. With no filter chosen, every page is rotated.
         /// </summary>
         private static bool ShouldRotatePage(int pagenum, PdfReader reader, string pageRanges, bool pagesEvery, int pagesEveryValue, bool oddPages, bool evenPages, bool containingText, string textToContain)
         {
 
-            // Set to false as soon as a page range is given, so that pages outside the ranges can
-            // fall through to "not rotated".
-            bool pageCheckType = true;
+            // False as soon as any filter is chosen, so that pages no filter matches fall through
+            // to "not rotated".
+            bool pageCheckType = !(pagesEvery || oddPages || evenPages || containingText);
             if (pageRanges.Trim() != string.Empty)
             {
                 pageCheckType = false;

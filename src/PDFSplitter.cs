@@ -108,7 +108,8 @@ namespace PDFUtilitiesNew
                             // document can throw, and that exception is caught below as the end of
                             // the split.
                             File.WriteAllBytes(outputFilepath2, ms.ToArray());
-                            if (splitPageValue == 2)
+                            // Only a break at a split page leaves prevSplitPage cleared.
+                            if (splitPageValue == 2 && !prevSplitPage)
                             {
                                 outputFilepath2 = Path.Combine(outputDir, Path.GetFileNameWithoutExtension(filepath) + "-split" + fileNumber + ".pdf");
                                 Program.DeleteFile(outputFilepath2);
@@ -116,8 +117,9 @@ namespace PDFUtilitiesNew
                             else
                             {
                                 // Reaching the last page leaves splitPageValue unchanged. If that
-                                // value is 1 or 0, the loop exits only through the exception path,
-                                // or runs again over no pages.
+                                // value is 1, 0 or a 2 added as the part's first page, the loop
+                                // exits only through the exception path, or runs again over no
+                                // pages.
                                 if (splitPageValue == -1)
                                 {
                                     splitCompleted = true;
@@ -208,10 +210,10 @@ namespace PDFUtilitiesNew
             if (emptyPages)
             {
                 bool emptyPageSplitCheck = true;
-                // Looks back at up to emptyPagesValue previous pages, stopping at page 2. For
-                // pagenum 10 with value 2, pages 9 and 8 are checked. Pages 1 and 2 have no
-                // earlier pages to check, so the flag stays true.
-                for (int pagenumx = pagenum - 1; pagenumx >= 2 && pagenumx >= pagenum - 1 - emptyPagesValue + 1; pagenumx--)
+                // Looks back at up to emptyPagesValue previous pages, stopping at page 1. For
+                // pagenum 10 with value 2, pages 9 and 8 are checked. Page 1 has no earlier
+                // page to check, so the flag stays true.
+                for (int pagenumx = pagenum - 1; pagenumx >= 1 && pagenumx >= pagenum - 1 - emptyPagesValue + 1; pagenumx--)
                 {
                     if (!EmptyPDFPageChecker.IsPDFPageEmpty(reader, pagenumx))
                     {

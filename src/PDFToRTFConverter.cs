@@ -53,8 +53,7 @@ namespace PDFUtilitiesNew
             }
             catch (Exception ex)
             {
-                // The message says "HTML" even for RTF conversion; callers only see the text.
-                return "Error-Count not Convert PDF to HTML " + Path.GetFileName(filepath) + " " + ex.Message;
+                return "Error-Count not Convert PDF to RTF " + Path.GetFileName(filepath) + " " + ex.Message;
             }
         }
     }
