@@ -18,10 +18,10 @@ namespace PDFUtilitiesNew
         /// </summary>
         public static string DeletePDFPages(string password, string filepath, string outputFilepath, bool emptyPages, string pageRanges, bool pagesEvery, int pagesEveryValue, bool oddPages, bool evenPages, bool containingText, string textToContain)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try{
 
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 // An empty or null password opens the file without an owner password; otherwise
                 // the password bytes use the system's default ANSI code page.
                 if (string.IsNullOrEmpty(password))
@@ -65,6 +65,10 @@ namespace PDFUtilitiesNew
             catch (Exception ex)
             {
                 return "Error could not delete PDF pages of document " + Path.GetFileName(filepath) + " " + ex.Message;
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
 
 

@@ -18,10 +18,10 @@ namespace PDFUtilitiesNew
         /// </summary>
         public static string RotatePDFPages(string password, string filepath, string outputFilepath, string pageRanges, bool pagesEvery, int pagesEveryValue, bool oddPages, bool evenPages, bool containingText, string textToContain, int angle)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try
             {
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 if (string.IsNullOrEmpty(password))
                 {
                     reader = new iTextSharp.text.pdf.PdfReader(filepath);
@@ -54,8 +54,11 @@ namespace PDFUtilitiesNew
                 }
 
                 // Save altered PDF
-                PdfStamper stamper = new PdfStamper(reader, new FileStream(outputFilepath, FileMode.Create));
-                stamper.Close();
+                using (FileStream output = new FileStream(outputFilepath, FileMode.Create))
+                {
+                    PdfStamper stamper = new PdfStamper(reader, output);
+                    stamper.Close();
+                }
                 reader.Close();
 
 
@@ -63,6 +66,7 @@ namespace PDFUtilitiesNew
             }
             catch (Exception ex)
             {
+                if (reader != null) reader.Close();
                 return "Error could not rotate PDF pages of document " + Path.GetFileName(filepath) + " " + ex.Message;
             }
 

@@ -22,10 +22,10 @@ namespace PDFUtilitiesNew
         public static string SplitPDFPages(string password, string filepath, string outputDir, bool emptyPages, int emptyPagesValue, 
             string pageRanges, bool pagesEvery, int pagesEveryValue, bool oddPages, bool evenPages, bool containingText, string textToContain, bool splitBookmarks, int bookmarksLevel)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try
             {
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 if (string.IsNullOrEmpty(password))
                 {
                     reader = new iTextSharp.text.pdf.PdfReader(filepath);
@@ -56,6 +56,8 @@ namespace PDFUtilitiesNew
 
                 while (!splitCompleted)
                 {
+                    // A part that would begin past the last page is the end of the split.
+                    int partFirstPage = i;
                     try
                     {
 
@@ -104,9 +106,9 @@ namespace PDFUtilitiesNew
                                 }
                             }
 
-                            // The part is written even when it got no pages. Closing an empty
-                            // document can throw, and that exception is caught below as the end of
-                            // the split.
+                            // Closing a document with no pages throws. Only past the last page is
+                            // that exception caught below as the end of the split; otherwise, as
+                            // for every other failure, the split returns an error.
                             File.WriteAllBytes(outputFilepath2, ms.ToArray());
                             // Only a break at a split page leaves prevSplitPage cleared.
                             if (splitPageValue == 2 && !prevSplitPage)
@@ -127,7 +129,7 @@ namespace PDFUtilitiesNew
                             }
                         }
                     }
-                    catch
+                    catch when (partFirstPage > reader.NumberOfPages)
                     {
                         //last page of document
                         splitCompleted = true;
@@ -141,6 +143,10 @@ namespace PDFUtilitiesNew
             catch (Exception ex)
             {
                 return "Error could not split PDF document " + Path.GetFileName(filepath) + " " + ex.Message;
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
 
 
@@ -243,7 +249,7 @@ namespace PDFUtilitiesNew
                 // Counting restarts at the first page of the range that holds pagenum, so with
                 // "5-20" and n=5, parts start at pages 5, 10, 15 and 20.
                 int pageNumOffset = 1;
-                if (pageRanges != string.Empty)
+                if (pageRanges.Trim() != string.Empty)
                 {
                     string[] pageRangesArray = pageRanges.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = 0; i < pageRangesArray.Length; i++)

@@ -17,11 +17,11 @@ namespace PDFUtilitiesNew
         /// </summary>
         public static string ConvertPDFToHTML(string filepath, string password, string outputFile)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try
             {
 
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 if (string.IsNullOrEmpty(password))
                 {
                     reader = new iTextSharp.text.pdf.PdfReader(filepath);
@@ -71,6 +71,10 @@ namespace PDFUtilitiesNew
             {
                 // Conversion errors are returned as a message string, not thrown.
                 return "Error-Count not Convert PDF to HTML " + Path.GetFileName(filepath) + " " + ex.Message;
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
         }
     }

@@ -14,11 +14,11 @@ namespace PDFUtilitiesNew
     {
         public static string ConvertPDFToRTF(string filepath, string password, string outputFile)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try
             {
 
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 if (string.IsNullOrEmpty(password))
                 {
                     reader = new iTextSharp.text.pdf.PdfReader(filepath);
@@ -44,16 +44,22 @@ namespace PDFUtilitiesNew
 
                 // The RichTextBox does the RTF encoding of the plain text, which makes this need a
                 // Windows Forms context.
-                RichTextBox r = new RichTextBox();
-                r.Text = wordText.ToString();
+                using (RichTextBox r = new RichTextBox())
+                {
+                    r.Text = wordText.ToString();
 
-                File.WriteAllText(outputFile, r.Rtf);
+                    File.WriteAllText(outputFile, r.Rtf);
+                }
 
                 return "";
             }
             catch (Exception ex)
             {
                 return "Error-Count not Convert PDF to RTF " + Path.GetFileName(filepath) + " " + ex.Message;
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
         }
     }

@@ -17,11 +17,11 @@ namespace PDFUtilitiesNew
         /// </summary>
         public static string ConvertPDFToText(string filepath, string password, string outputFile)
         {
+            iTextSharp.text.pdf.PdfReader reader = null;
             try
             {
 
                 // Open the PDF file
-                iTextSharp.text.pdf.PdfReader reader = null;
                 if (string.IsNullOrEmpty(password))
                 {
                     reader = new iTextSharp.text.pdf.PdfReader(filepath);
@@ -57,6 +57,10 @@ namespace PDFUtilitiesNew
             catch (Exception ex)
             {
                 return "Error-Count not Convert PDF to Text " + Path.GetFileName(filepath) + " " + ex.Message;
+            }
+            finally
+            {
+                if (reader != null) reader.Close();
             }
         }
     }

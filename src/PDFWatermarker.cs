@@ -37,7 +37,7 @@ namespace PDFUtilitiesNew
             // The reader opens the source here, and the one opened inside AddWatermarkImage later
             // is separate.
             PdfReader   reader = null;
-            string      tempOutputfile;
+            string      tempOutputfile = null;
 
             // Both text and image watermark options
             string      outputFile2;
@@ -116,6 +116,13 @@ namespace PDFUtilitiesNew
                 // empty string is the only success signal.
                 return "Error-Count not watermark PDF " + Path.GetFileName(filepath) + " " + err.Message;
             }
+            finally
+            {
+                // A reader left open by a failed text pass is closed, and the temporary file of a
+                // failed run with both watermarks is removed.
+                if (reader != null) reader.Close();
+                if (tempOutputfile != null && tempOutputfile != outputFile) Program.DeleteFile(tempOutputfile);
+            }
 
         }
 
@@ -145,6 +152,7 @@ namespace PDFUtilitiesNew
                 // The bitmap is rotated before it goes into the PDF, so the placement below uses
                 // the rotated bounding box.
                 image = RotateImageHelper.RotateImage(imgNotRotated, angle);
+                imgNotRotated.Dispose();
             }
 
             PdfReader   reader = null;
@@ -154,11 +162,13 @@ namespace PDFUtilitiesNew
                 reader = new PdfReader(filepath, System.Text.Encoding.Default.GetBytes(password));
 
             // Save the modified PDF back to a PDF
-            PdfStamper stamper = new PdfStamper(reader, new FileStream(outputFile, FileMode.Create));
+            FileStream output = new FileStream(outputFile, FileMode.Create);
+            PdfStamper stamper = new PdfStamper(reader, output);
 
             // We will loop through each page of our PDF and add our image watermark
             MemoryStream imagePng = new MemoryStream();
             image.Save(imagePng, System.Drawing.Imaging.ImageFormat.Png);
+            image.Dispose();
             iTextSharp.text.Image imagePdf = iTextSharp.text.Image.GetInstance(imagePng.ToArray());
             // PDF page numbers start at 1.
             for (int i = 1; i <= reader.NumberOfPages; i++)
@@ -261,6 +271,7 @@ namespace PDFUtilitiesNew
 
             // Closing the stamper writes and finishes the output file.
             stamper.Close();
+            output.Close();
 
 
             reader.Close();

@@ -60,6 +60,7 @@ namespace PDFUtilitiesNew
                                     wordCount += wordRegex.Matches(extractedText).Count;  
                                 }
                             }
+                            reader.Close();
                             // Each report line is the file name and its count, separated by a tab.
                             // Directory parts are dropped, so the same name in different folders
                             // is indistinguishable.

@@ -33,6 +33,7 @@ namespace PDFUtilitiesNew.Tests
             Assert.Equal(new[] { "", "" }, Texts(Output("six-split2.pdf")));
             Assert.Equal(new[] { "SECRET chapter two", "Section two delta" }, Texts(Output("six-split3.pdf")));
             Assert.False(File.Exists(Output("six-split4.pdf")));
+            Assert.StartsWith("Error could not split PDF document six.pdf", Run("split", "", six, Output("missing"), "false", "0", "", "true", "2", "false", "false", "false", "", "false", "0"));
         }
 
         [Fact]
