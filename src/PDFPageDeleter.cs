@@ -137,12 +137,8 @@ namespace PDFUtilitiesNew
             if (pagesEvery)
             {
                 pageCheckType = 0;
-                // The offset always ends up as 1, so pages 1, 1+n, 1+2n and so on match; for n=3
-                // that is pages 1, 4 and 7.
-                int pageNumOffset = -1;
-                {
-                    pageNumOffset = 1;
-                }
+                // Pages 1, 1+n, 1+2n and so on match; for n=3 that is pages 1, 4 and 7.
+                int pageNumOffset = 1;
 
                 // A pagesEveryValue of zero raises DivideByZeroException.
                 if ((pagenum - pageNumOffset) % pagesEveryValue == 0)

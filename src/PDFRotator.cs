@@ -119,13 +119,9 @@ namespace PDFUtilitiesNew
             //for every n pages
             if (pagesEvery)
             {
-                int pageNumOffset = -1;
+                int pageNumOffset = 1;
 
-                {
-                    pageNumOffset = 1;
-                }
-
-                // The offset is always 1, so pages 1, 1+n, 1+2n match. A value of zero raises
+                // Pages 1, 1+n, 1+2n match. A value of zero raises
                 // DivideByZeroException.
                 if ((pagenum - pageNumOffset) % pagesEveryValue == 0)
                 {
