@@ -38,9 +38,6 @@ namespace PDFUtilitiesNew
             // is separate.
             PdfReader   reader = null;
             string      tempOutputfile = null;
-
-            // Both text and image watermark options
-            string      outputFile2;
    
             try
             {
@@ -62,11 +59,6 @@ namespace PDFUtilitiesNew
                     // name, so "out.pdf" gives "out[temp].pdf" in the same folder.
                     tempOutputfile = Path.Combine(Path.GetDirectoryName(outputFile), Path.GetFileNameWithoutExtension(outputFile) + "[temp].pdf");
                 }
-
-                // Store the output filename that should be produced as result
-                // of applying the watermarks fully.
-
-                outputFile2 = outputFile;
 
                 // The text pass reads from the reader opened above and writes to tempOutputfile.
                 // That is the final output when no image is given.
@@ -90,7 +82,6 @@ namespace PDFUtilitiesNew
                     // The image pass reads the text-watermarked temporary file rather than the
                     // original. Without this, the text watermark would be lost.
                     filepath = tempOutputfile;
-                    outputFile = outputFile2;
                 }
 
                 // If only an image is given, filepath still points at the original input, and the
@@ -295,24 +286,18 @@ namespace PDFUtilitiesNew
             PdfGState gState = new PdfGState();
             gState.FillOpacity = 0.35f;
             gState.StrokeOpacity = 0.3f;
-            // The same state object is used under a second name.
-            PdfGState gStateBest = gState;
 
 
             // Save and restore limit the opacity, colour and font changes to this watermark, so
             // later drawing on the page is unaffected.
             pdfData.SaveState();
-            pdfData.SetGState(gStateBest);
+            pdfData.SetGState(gState);
             pdfData.SetColorFill(color);
             pdfData.BeginText();
             pdfData.SetFontAndSize(font, fontSize);
             
             // Length of text being rotated.
             float lengthOfText = font.GetWidthPoint(watermarkText, fontSize);
-
-            // These results are discarded and do not affect placement.
-            font.GetAscentPoint(watermarkText, fontSize);
-            font.GetDescentPoint(watermarkText, fontSize);
 
             // ShowTextAligned with ALIGN_CENTER takes the centre of the text's baseline as the
             // anchor. Each branch computes a centre point.
