@@ -331,20 +331,12 @@ namespace PDFUtilitiesNew
 
                 if (bkmarks != null)
                 {
-                    List<string> bkmarks_keys = new List<string>();
-                    List<string> bkmarks_values = new List<string>();
-                    List<int> bkmarks_pagenum = new List<int>();
-                    bkmarks_values.Clear();
-                    bkmarks_keys.Clear();
-                    bkmarks_pagenum.Clear();
-
-                    int desired_level = bookmarksLevel;
                     List<int> bkpages = new List<int>();
 
 
                     // The root returned by GetBookmarksTree is level 0, so its top-level outline
                     // entries are level 1.
-                    GetBookmarkPagesAtLevel(bkmarks, 0, desired_level, ref bkpages, string.Empty);
+                    GetBookmarkPagesAtLevel(bkmarks, 0, bookmarksLevel, ref bkpages, string.Empty);
                     if (bkpages.Contains(pagenum))
                     {
                         return 2; //split
