@@ -187,35 +187,35 @@ namespace PDFUtilitiesNew
                 }
                 else if (position == "Middle Left")
                 {
-                    // Despite the name, this is the left edge of the image, inset 12 points.
-                    float centerX = (pageRectangle.Left) + 12;
+                    // The left edge of the image, inset 12 points.
+                    float leftX = (pageRectangle.Left) + 12;
                     float centerY = (pageRectangle.Bottom + pageRectangle.Top) / 2;
 
-                    imagePdf.SetAbsolutePosition(centerX,
+                    imagePdf.SetAbsolutePosition(leftX,
                                           centerY - (Height / 2));
                 }
                 else if (position == "Middle Right")
                 {
-                    float centerX = (pageRectangle.Right) - 12;
+                    float rightX = (pageRectangle.Right) - 12;
                     float centerY = (pageRectangle.Bottom + pageRectangle.Top) / 2;
 
                     // The right edge of the image ends 12 points inside the page's right edge.
-                    imagePdf.SetAbsolutePosition(centerX - Width,
+                    imagePdf.SetAbsolutePosition(rightX - Width,
                                           centerY - (Height / 2));
                 }
                 else if (position == "Top Left")
                 {
-                    float centerX = (pageRectangle.Left) + 12;
+                    float leftX = (pageRectangle.Left) + 12;
                     float topY = (pageRectangle.Top) - 2 * 12;
 
-                    imagePdf.SetAbsolutePosition(centerX, topY - Height);
+                    imagePdf.SetAbsolutePosition(leftX, topY - Height);
                 }
                 else if (position == "Top Right")
                 {
-                    float centerX = (pageRectangle.Right ) - 12;
+                    float rightX = (pageRectangle.Right ) - 12;
                     float topY = (pageRectangle.Top ) - 2 * 12;
 
-                    imagePdf.SetAbsolutePosition(centerX - Width, topY - Height);
+                    imagePdf.SetAbsolutePosition(rightX - Width, topY - Height);
                 }
                 else if (position == "Top Center")
                 {
@@ -226,17 +226,17 @@ namespace PDFUtilitiesNew
                 }
                 else if (position == "Bottom Left")
                 {
-                    float centerX = (pageRectangle.Left) + 12;
+                    float leftX = (pageRectangle.Left) + 12;
                     float bottomY = (pageRectangle.Bottom) + 12;
 
-                    imagePdf.SetAbsolutePosition(centerX, bottomY);
+                    imagePdf.SetAbsolutePosition(leftX, bottomY);
                 }
                 else if (position == "Bottom Right")
                 {
-                    float centerX = (pageRectangle.Right) - 12;
+                    float rightX = (pageRectangle.Right) - 12;
                     float bottomY = (pageRectangle.Bottom) + 12;
 
-                    imagePdf.SetAbsolutePosition(centerX - Width, bottomY);
+                    imagePdf.SetAbsolutePosition(rightX - Width, bottomY);
                 }
                 else if (position == "Bottom Center")
                 {
@@ -248,10 +248,10 @@ namespace PDFUtilitiesNew
 
 
                 // Insert watermark
-                PdfContentByte underContent = stamper.GetOverContent(i);                
+                PdfContentByte overContent = stamper.GetOverContent(i);                
                 // The over-content layer draws the image above the existing page content. When
                 // text was applied first, the image lands on top of it.
-                underContent.AddImage(imagePdf);              
+                overContent.AddImage(imagePdf);              
               
             }
 
